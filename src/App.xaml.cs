@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using anyPDF.Services;
 using anyPDF.Tools;
 using anyPDF.ViewModels;
-using anyPDF.ViewModels.DocumentEditor;
 using ErrorHandling;
 
 namespace anyPDF

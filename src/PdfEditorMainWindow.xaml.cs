@@ -45,7 +45,7 @@ namespace anyPDF
                 MainViewModel senderViewModel = (MainViewModel)sender;
 
                 // enter or leave fullscreen
-                if (senderViewModel.CurrentViewModel.GetType() == typeof(StartScreenPresentationViewModel))
+                if (senderViewModel.CurrentViewModel.GetType() == typeof(FullscreenViewModel))
                 {
                     // The state from before fullscreen is remembered so the branch below can
                     // restore it.
@@ -56,7 +56,7 @@ namespace anyPDF
                     this.WindowStyle = WindowStyle.None;
                     this.WindowState = WindowState.Maximized;
                 }
-                else if (senderViewModel.CurrentViewModel.GetType() == typeof(DualSlideViewModel))
+                else if (senderViewModel.CurrentViewModel.GetType() == typeof(EditorViewModel))
                 {
                     // Records the state only, so the restore path later returns to it.
                     DesiredWindowState = this.WindowState;

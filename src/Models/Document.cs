@@ -96,12 +96,12 @@ namespace anyPDF.Models
 
 
         /// <summary>
-        /// Throws while File is null. A document counts as having form fields only when the
-        /// PdfSharp AcroForm exists.
+        /// Throws while File is null. A document counts as having form fields only when its
+        /// catalog has an AcroForm.
         /// </summary>
         public bool HasPdfFields
         {
-            get { return this.File.AcroForm != null; }
+            get { return this.File.Internals.Catalog.Elements.GetDictionary("/AcroForm") != null; }
         }
 
 
@@ -130,9 +130,9 @@ namespace anyPDF.Models
         }
         private void OnPagePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Only a "FieldValues" notification from a page sets the flag. Nothing here clears it
+            // Only an "AnyFieldValueChanged" notification from a page sets the flag. Nothing here clears it
             // again.
-            if (e.PropertyName == "FieldValues")
+            if (e.PropertyName == "AnyFieldValueChanged")
                 this.AnyFieldValueInAnyPageChanged = true;
         }
 

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using PdfSharp.Pdf;
 using System;
 using org.pdfclown.documents;
-using anyPDF.Pdf.Fields;
 
 namespace anyPDF.Models
 {
@@ -147,14 +146,14 @@ namespace anyPDF.Models
         }
 
         /// <summary>
-        /// Only FieldValue changes count. The flag is never reset here, so it stays true until a
+        /// Only FieldValueChanged notifications count. The flag is never reset here, so it stays true until a
         /// caller clears it.
         /// </summary>
         private void OnFieldPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Eventuell wird Field (z. B. Text-/ Checkbox) verändert user input, selected index, checkbox value etc.
             // wichtig zu wissen für speichervorgang falls Änderungen in Feld => wert neu setzen. 
-            if (e.PropertyName == "FieldValue")
+            if (e.PropertyName == "FieldValueChanged")
                 AnyFieldValueChanged = true;
         }
 

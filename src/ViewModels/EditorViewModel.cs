@@ -132,7 +132,7 @@ namespace anyPDF.ViewModels
 
         public PdfSharp.Pdf.PdfDocument CloneDocument(Document document)
         {
-            var pdfSharpDocument = PdfSharp.Pdf.IO.PdfReader.Open(document.ActualFile, document.Password, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+            var pdfSharpDocument = PdfSharp.Pdf.IO.PdfReader.Open(document.ActualFile, document.Password, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify);
             var pageCount = pdfSharpDocument.Pages.Count;
             return pdfSharpDocument;
         }
@@ -213,7 +213,7 @@ namespace anyPDF.ViewModels
             {
                 Documents.Add(document);
 
-                // PDF Clown reads a PdfSharp import copy held in memory, so the page objects it
+                // PDF Clown reads a PdfSharp copy held in memory, so the page objects it
                 // hands out stay readable while the editor is open.
                 MemoryStream memStream = new MemoryStream();
 
@@ -290,7 +290,9 @@ namespace anyPDF.ViewModels
                             bitmapImage.EndInit();
                             bitmapImages.Add(bitmapImage);
 
-                            // PdfSharp
+                            // PdfSharp reads the file again from its start, since the bitmap read
+                            // the stream to its end.
+                            stream.Position = 0;
                             var xImage = PdfSharp.Drawing.XImage.FromStream(stream);
 
                             PdfSharp.Pdf.PdfPage pdfSharpPage = new PdfSharp.Pdf.PdfPage();
@@ -463,7 +465,7 @@ namespace anyPDF.ViewModels
 
                     file.Save(filename, org.pdfclown.files.SerializationModeEnum.Incremental);
 
-                    DialogService.OpenFeedbackDialog(System.IO.Path.GetFileName(filename) + Language.Instance["DocumentSavedSuccessfullyOn"], false);
+                    DialogService.OpenFeedbackDialog(System.IO.Path.GetFileName(filename) + Language.Instance["FeedbackPdfSaved"], false);
                 }
             }
         }
@@ -833,7 +835,6 @@ namespace anyPDF.ViewModels
             {
                 pdfSharpDocument.SecuritySettings.OwnerPassword = originalDocument.Password;
                 pdfSharpDocument.SecuritySettings.UserPassword = originalDocument.Password;
-                pdfSharpDocument.SecuritySettings.PermitAccessibilityExtractContent = originalDocument.File.SecuritySettings.PermitAccessibilityExtractContent;
                 pdfSharpDocument.SecuritySettings.PermitAnnotations = originalDocument.File.SecuritySettings.PermitAnnotations;
                 pdfSharpDocument.SecuritySettings.PermitAssembleDocument = originalDocument.File.SecuritySettings.PermitAssembleDocument;
                 pdfSharpDocument.SecuritySettings.PermitExtractContent = originalDocument.File.SecuritySettings.PermitExtractContent;
@@ -985,7 +986,7 @@ namespace anyPDF.ViewModels
         
         public void Exit()
         {
-            var confirmed = DialogService.OpenFeedbackDialog(Language.Instance["ConfirmExit"], true);
+            var confirmed = DialogService.OpenFeedbackDialog(Language.Instance["EditorExitMessage"], true);
             if (confirmed)
             {
                 CleanChangesOnExit();

@@ -425,12 +425,8 @@ namespace anyPDF.ViewModels
                     PdfSharp.Pdf.PdfDocument file = PdfSharp.Pdf.IO.PdfReader.Open(filename, password, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify);
                     string name = Path.GetFileName(file.FullPath);
 
-                    // Without owner permissions the document cannot be edited, so this is treated
-                    // like a password failure and goes to the password prompt below.
-                    if (!file.SecuritySettings.HasOwnerPermissions)
-                    {
-                        throw new PdfSharp.Pdf.IO.PdfReaderException();
-                    }
+                    // Without the owner password the document cannot be edited: the Modify open
+                    // above throws PdfReaderException, which goes to the password prompt below.
 
                     Document fileToSave = new Document
                     {
@@ -471,7 +467,7 @@ namespace anyPDF.ViewModels
                     // needed.
                     if (e.Message.Equals("empty file"))
                     {
-                        DialogService.OpenFeedbackDialog(string.Format(Language.Instance["empty_file"], filename), false);
+                        DialogService.OpenFeedbackDialog(string.Format(Language.Instance["FeedbackPdfCouldNotBeOpened"], filename), false);
                     }
                     else
                     {
@@ -498,11 +494,6 @@ namespace anyPDF.ViewModels
 
                     PdfSharp.Pdf.PdfDocument file = PdfSharp.Pdf.IO.PdfReader.Open(filename, password, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify);
                     string name = Path.GetFileName(file.FullPath);
-
-                    if (!file.SecuritySettings.HasOwnerPermissions)
-                    {
-                        throw new PdfSharp.Pdf.IO.PdfReaderException();
-                    }
 
                     Document fileToSave = new Document
                     {
@@ -538,7 +529,7 @@ namespace anyPDF.ViewModels
                 {
                     if (e.Message.Equals("empty file"))
                     {
-                        DialogService.OpenFeedbackDialog(string.Format(Language.Instance["empty_file"], filename), false);
+                        DialogService.OpenFeedbackDialog(string.Format(Language.Instance["FeedbackPdfCouldNotBeOpened"], filename), false);
                     }
                     else
                     {
@@ -557,7 +548,7 @@ namespace anyPDF.ViewModels
         public void OpenProtectedDocument(string filename)
         {
             string name = Path.GetFileName(filename);
-            string password = DialogService.OpenSimpleInputDialogForPassword(string.Format(Language.Instance["open_properties"], name));
+            string password = DialogService.OpenSimpleInputDialogForPassword(string.Format(Language.Instance["OpenProtectedDocumentMessage"], name));
             if (password != null)
             {
                 OpenDocument(filename, password);
@@ -567,7 +558,7 @@ namespace anyPDF.ViewModels
         public async Task OpenProtectedDocumentAwaitAsync(string filename)
         {
             string name = Path.GetFileName(filename);
-            string password = DialogService.OpenSimpleInputDialogForPassword(string.Format(Language.Instance["open_properties"], name));
+            string password = DialogService.OpenSimpleInputDialogForPassword(string.Format(Language.Instance["OpenProtectedDocumentMessage"], name));
             if (password != null)
             {
                 await OpenDocumentAwait(filename,password);
@@ -830,12 +821,12 @@ namespace anyPDF.ViewModels
             {
                 DialogService.OpenFeedbackDialog(
                     string.Format(
-                        Language.Instance["flatten_pending_saves"], document.Name), false);
+                        Language.Instance["DocumentFieldChangesSaveOrRevertBeforeFlatten"], document.Name), false);
             }
             else
             {
                 if (DialogService.OpenFeedbackDialog(string.Format(
-                    Language.Instance["flatten_warning"], document.Name), true))
+                    Language.Instance["DocumentFieldChangesFlattenMessage"], document.Name), true))
                 {
                     document.File.Flatten();
                     SaveDocument(document, document.Path);
@@ -865,7 +856,7 @@ namespace anyPDF.ViewModels
 
 
         /// <summary>
-        /// Returns false only when the exit dialog is cancelled (None). "No" exits without saving;
+        /// Returns false only when the exit dialog is cancelled (Cancel). "No" exits without saving;
         /// "Yes" saves every document that has changes first.
         /// </summary>
         public bool CheckChangesInDocumentsWhenExiting()
@@ -882,8 +873,8 @@ namespace anyPDF.ViewModels
 
             if (anyChange)
             {
-                TripleInput result = DialogService.OpenPendingChangesExitDialog(Language.Instance["pending_save_warning"]);
-                if (result == TripleInput.None)
+                TripleInput result = DialogService.OpenPendingChangesExitDialog(Language.Instance["DocumentFieldChangesUnsavedChangesWhenExiting"]);
+                if (result == TripleInput.Cancel)
                 {
                     return false;
                 }
@@ -925,7 +916,7 @@ namespace anyPDF.ViewModels
             DocumentInfo info = DialogService.OpenDocumentInfoDialog(document);
             if (info != null)
             {
-                SavingOptions savingOptions = DialogService.OpenSavingOptionsDialog(document, allowCancel: true);
+                SavingOptions savingOptions = DialogService.OpenSavingOptionsDialog(document, showCancelButton: true);
                 if (savingOptions == SavingOptions.SaveOnSame)
                 {
                     ApplyNewDocumentInfo(document.File, info);
@@ -975,7 +966,7 @@ namespace anyPDF.ViewModels
             bool input = document != null && document.ActualFile != null;
             if (!input)
             {
-                DialogService.OpenFeedbackDialog(Language.Instance["fatal_error"], false);
+                DialogService.OpenFeedbackDialog(Language.Instance["DialogDocumentNotReadyForEditor"], false);
             }
             return input;
         }
@@ -1022,7 +1013,7 @@ namespace anyPDF.ViewModels
             // An owner password is required; without one nothing is saved.
             if (protection != null && !string.IsNullOrWhiteSpace(protection.OwnerPassword))
             {
-                SavingOptions savingOptions = DialogService.OpenSavingOptionsDialog(document, allowCancel: true);
+                SavingOptions savingOptions = DialogService.OpenSavingOptionsDialog(document, showCancelButton: true);
                 if (savingOptions == SavingOptions.SaveOnSame)
                 {
                     // The stored password becomes the owner password, so later saves and reopening
@@ -1049,13 +1040,14 @@ namespace anyPDF.ViewModels
         private void ApplyProtectionToDocument(PdfSharp.Pdf.PdfDocument doc, DocumentProtection protectionData)
         {
             doc.SecuritySettings.OwnerPassword = protectionData.OwnerPassword;
+            // PDFsharp 6 has no permission for accessibility extraction, so that choice is not
+            // written.
             if (protectionData.AdvancedConfig)
             {
                 // A blank user password is replaced by the owner password, so the file never opens
                 // without a password.
                 doc.SecuritySettings.UserPassword = string.IsNullOrWhiteSpace(protectionData.UserPassword) ?
                     protectionData.OwnerPassword : protectionData.UserPassword;
-                doc.SecuritySettings.PermitAccessibilityExtractContent = protectionData.PermitAccessibilityExtractContent;
                 doc.SecuritySettings.PermitAnnotations = protectionData.PermitAnnotations;
                 doc.SecuritySettings.PermitAssembleDocument = protectionData.PermitAssembleDocument;
                 doc.SecuritySettings.PermitExtractContent = protectionData.PermitExtractContent;
@@ -1068,7 +1060,6 @@ namespace anyPDF.ViewModels
             {
                 // In simple mode both passwords are the same and every permission is granted.
                 doc.SecuritySettings.UserPassword = protectionData.OwnerPassword;
-                doc.SecuritySettings.PermitAccessibilityExtractContent = true;
                 doc.SecuritySettings.PermitAnnotations = true;
                 doc.SecuritySettings.PermitAssembleDocument = true;
                 doc.SecuritySettings.PermitExtractContent = true;
@@ -1083,46 +1074,39 @@ namespace anyPDF.ViewModels
 
         public void UnprotectDocument(Document document)
         {
-            string ownerPassword = DialogService.OpenSimpleInputDialogForPassword(Language.Instance["unprotect_title"]);
+            string ownerPassword = DialogService.OpenSimpleInputDialogForPassword(Language.Instance["DocumentProtectionUnprotectPasswordRequest"]);
             if (ownerPassword != null)
             {
                 try
                 {
                     PdfSharp.Pdf.PdfDocument newDoc = CloneDocumentWithOtherPassword(document, ownerPassword);
-                    // The file is opened with the password given here; only owner access allows
-                    // the protection to be removed.
-                    if (newDoc.SecuritySettings.HasOwnerPermissions)
+                    // The file is opened in Modify mode with the password given here, which only the
+                    // owner password allows; any other password throws PdfReaderException below.
+                    SavingOptions savingOptions = DialogService.OpenSavingOptionsDialog(document, showCancelButton: true);
+                    if (savingOptions == SavingOptions.SaveOnSame)
                     {
-                        SavingOptions savingOptions = DialogService.OpenSavingOptionsDialog(document, allowCancel: true);
-                        if (savingOptions == SavingOptions.SaveOnSame)
-                        {
-                            // The document is closed first, so its file handles are released
-                            // before the new copy is written over the same path.
-                            CloseDocument(document);
-                            newDoc.Save(document.Path);
-                            // It is opened again with an empty password, since the saved copy has
-                            // no protection.
-                            OpenDocumentAndNavigate(document.Path, "");
-                            GiveFeedback(FeedbackTypes.PdfUnprotected, document.Path);
-                        }
-                        else if (savingOptions == SavingOptions.SaveOnNew)
-                        {
-                            string newDocument = DialogService.SaveDocumentExplorer(DocumentPathWithSuffix(document.Path, "_unprotected"));
-                            if (!string.IsNullOrWhiteSpace(newDocument))
-                            {
-                                newDoc.Save(newDocument);
-                                GiveFeedback(FeedbackTypes.PdfCreated, newDocument);
-                            }
-                        }
+                        // The document is closed first, so its file handles are released
+                        // before the new copy is written over the same path.
+                        CloseDocument(document);
+                        newDoc.Save(document.Path);
+                        // It is opened again with an empty password, since the saved copy has
+                        // no protection.
+                        OpenDocumentAndNavigate(document.Path, "");
+                        GiveFeedback(FeedbackTypes.PdfUnprotected, document.Path);
                     }
-                    else
+                    else if (savingOptions == SavingOptions.SaveOnNew)
                     {
-                        DialogService.OpenFeedbackDialog(Language.Instance["invalid_unprotection_password"], false);
+                        string newDocument = DialogService.SaveDocumentExplorer(DocumentPathWithSuffix(document.Path, "_unprotected"));
+                        if (!string.IsNullOrWhiteSpace(newDocument))
+                        {
+                            newDoc.Save(newDocument);
+                            GiveFeedback(FeedbackTypes.PdfCreated, newDocument);
+                        }
                     }
                 }
                 catch (PdfSharp.Pdf.IO.PdfReaderException)
                 {
-                    DialogService.OpenFeedbackDialog(Language.Instance["invalid_unprotection_password"], false);
+                    DialogService.OpenFeedbackDialog(Language.Instance["DocumentProtectionUnprotectPasswordNotValid"], false);
                 }
             }
         }
@@ -1184,7 +1168,7 @@ namespace anyPDF.ViewModels
                         compressionValue = 100;
                     }
 
-                    SavingOptions savingOptions = DialogService.OpenSavingOptionsDialog(document, allowCancel: true);
+                    SavingOptions savingOptions = DialogService.OpenSavingOptionsDialog(document, showCancelButton: true);
                     if (savingOptions == SavingOptions.SaveOnSame)
                     {
                         // This compresses the opened document itself; if the later steps fail, the
@@ -1220,7 +1204,7 @@ namespace anyPDF.ViewModels
             }
             else
             {
-                DialogService.OpenFeedbackDialog(string.Format(Language.Instance["compression_no_images"], document.Name), false);
+                DialogService.OpenFeedbackDialog(string.Format(Language.Instance["DocumentCompressionNoImagesToBeCompressed"], document.Name), false);
             }
         }
 
@@ -1601,7 +1585,7 @@ namespace anyPDF.ViewModels
             }
             else
             {
-                DialogService.OpenFeedbackDialog(string.Format(Language.Instance["there_are_no_images"], document.Name), false);
+                DialogService.OpenFeedbackDialog(string.Format(Language.Instance["ExtractImagesNoImagesToExtract"], document.Name), false);
             }
         }
 
@@ -1864,12 +1848,12 @@ namespace anyPDF.ViewModels
             switch (mapi.ErrorValue)
             {
                 case Win32Mapi.SimpleMapi.RETURN_VALUE.FAILURE:
-                    DialogService.OpenFeedbackDialog(Language.Instance["error_by_email"], false);
+                    DialogService.OpenFeedbackDialog(Language.Instance["SendEmailNoClientFound"], false);
                     break;
                 case Win32Mapi.SimpleMapi.RETURN_VALUE.ATTACHMENT_NOT_FOUND:
                 case Win32Mapi.SimpleMapi.RETURN_VALUE.ATTACHMENT_OPEN_FAILURE:
                 case Win32Mapi.SimpleMapi.RETURN_VALUE.ATTACHMENT_TOO_LARGE:
-                    DialogService.OpenFeedbackDialog(Language.Instance["invalid_document_by_email"], false);
+                    DialogService.OpenFeedbackDialog(Language.Instance["SendEmailAttachmentError"], false);
                     break;
             }
         }
@@ -2016,36 +2000,36 @@ namespace anyPDF.ViewModels
             {
                 case FeedbackTypes.DefaultProgram:
                     duration = 8000;
-                    message.Message = Language.Instance["no_default_program_for_this_file"];
+                    message.Message = Language.Instance["FeedbackDefaultProgram"];
                     message.Command = OpenWindowsDefaultProgramsCommand;
                     break;
                 case FeedbackTypes.PdfSaved:
                     duration = 5000;
-                    message.Message = filename + Language.Instance["pdf_saved"];
+                    message.Message = filename + Language.Instance["FeedbackPdfSaved"];
                     break;
                 case FeedbackTypes.PdfImagesSaved:
                     duration = 8000;
-                    message.Message = string.Format(Language.Instance["images_saved"], path);
+                    message.Message = string.Format(Language.Instance["FeedbackPdfImagesSaved"], path);
                     message.Command = OpenFolderWithExplorerCommand;
                     message.CommandPath = path;
                     break;
                 case FeedbackTypes.PdfProtected:
                     duration = 5000;
-                    message.Message = filename + Language.Instance["pdf_protected"];
+                    message.Message = filename + Language.Instance["FeedbackPdfProtected"];
                     break;
                 case FeedbackTypes.PdfUnprotected:
                     duration = 5000;
-                    message.Message = filename + Language.Instance["pdf_unprotected"];
+                    message.Message = filename + Language.Instance["FeedbackPdfUnprotected"];
                     break;
                 case FeedbackTypes.PdfCreated:
                     duration = 8000;
-                    message.Message = filename + Language.Instance["pdf_created"];
+                    message.Message = filename + Language.Instance["FeedbackPdfCreated"];
                     message.Command = OpenDocumentCommand;
                     message.CommandPath = path;
                     break;
                 case FeedbackTypes.PdfCouldNotBeOpened:
                     duration = 8000;
-                    message.Message = filename + Language.Instance["pdf_could_not_be_opened"];
+                    message.Message = filename + Language.Instance["FeedbackPdfCouldNotBeOpened"];
                     break;
             }
 
