@@ -1,7 +1,6 @@
 using anyPDF.Models;
 using anyPDF.ViewModels.Commands.FullscreenCommands;
 using System;
-using System.ComponentModel;
 using System.Linq;
 
 namespace anyPDF.ViewModels
@@ -10,7 +9,7 @@ namespace anyPDF.ViewModels
     /// View model for the fullscreen view. It shows the pages of one document and moves the
     /// document's current page.
     /// </summary>
-    public class FullscreenViewModel : INotifyPropertyChanged, Interfaces.IViewModel
+    public class FullscreenViewModel : Interfaces.IViewModel
     {
         #region Properties
 
@@ -122,20 +121,6 @@ namespace anyPDF.ViewModels
         public void CloseFullscreen()
         {
             FullscreenCanBeClosed?.Invoke();
-        }
-
-        #endregion
-
-        #region Events
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        private void OnPropertyChanged(string propertyName)
-        {
-            if (PropertyChanged != null)
-            {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
-            }
         }
 
         #endregion

@@ -64,15 +64,15 @@ namespace anyPDF.Tests
         }
 
         [Fact]
-        public void CloseFullscreen_RaisesFullscreenCanBeClosed()
+        public void OpenFullscreen_ShowsTheFullscreen_CloseGoesBack()
         {
-            var viewModel = new FullscreenViewModel(CreateDocument());
-            bool closed = false;
-            viewModel.FullscreenCanBeClosed += () => closed = true;
+            var mainViewModel = new MainViewModel();
 
-            viewModel.CloseFullscreenCommand.Execute(null);
+            mainViewModel.OpenFullscreenCommand.Execute(CreateDocument());
+            var fullscreen = Assert.IsType<FullscreenViewModel>(mainViewModel.CurrentViewModel);
+            fullscreen.CloseFullscreenCommand.Execute(null);
 
-            Assert.True(closed);
+            Assert.Same(mainViewModel, mainViewModel.CurrentViewModel);
         }
     }
 }
