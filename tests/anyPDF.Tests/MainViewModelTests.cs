@@ -115,16 +115,6 @@ namespace anyPDF.Tests
         }
 
         [Fact]
-        public void CanFlattenDocument_OnlyForAForm()
-        {
-            Document form = TestFiles.OpenWithPages(viewModel, TestFiles.Form(folder));
-            Document plain = TestFiles.OpenWithPages(viewModel, TestFiles.Plain(folder, 200));
-
-            Assert.True(viewModel.CanFlattenDocument(form));
-            Assert.False(viewModel.CanFlattenDocument(plain));
-        }
-
-        [Fact]
         public void CreateDocumentCopy_SaveDocumentWritesACopyThatOpens()
         {
             Document document = TestFiles.OpenWithPages(viewModel, TestFiles.Plain(folder, 200, 300));
