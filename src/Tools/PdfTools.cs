@@ -129,6 +129,11 @@ namespace anyPDF.Tools
             for (int i = 0; i < fields.Count; i++)
             {
                 PdfAcroField field = fields[i];
+                // A flattened form's fields are read-only: they are part of the page, not boxes to fill.
+                if (field.ReadOnly)
+                {
+                    continue;
+                }
                 PdfFieldType fieldType;
                 if (field is PdfTextField)
                 {

@@ -101,6 +101,18 @@ namespace anyPDF.Tests
         }
 
         [Fact]
+        public void FlattenedForm_OpensWithNoFields()
+        {
+            string path = TestFiles.Form(folder);
+            Document document = TestFiles.OpenWithPages(viewModel, path);
+            document.File.Flatten();
+            viewModel.SaveDocument(document, path);
+            viewModel.CloseDocument(document);
+
+            Assert.Empty(TestFiles.OpenWithPages(viewModel, path).ImagePages[0].PdfFields);
+        }
+
+        [Fact]
         public void RevertFieldChanges_PutsTheFileValuesBack()
         {
             Document document = TestFiles.OpenWithPages(viewModel, TestFiles.Form(folder));
