@@ -905,6 +905,24 @@ namespace anyPDF.ViewModels
             ApplyProtectionIfAny(document.File, document.Password);
             document.File.Save(path);
 
+            // PDFsharp saves a document only once, so the document is read again from its file and
+            // its pages and fields are pointed at the new copy, which the next save uses.
+            document.File = PdfSharp.Pdf.IO.PdfReader.Open(document.Path, document.Password, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify);
+            foreach (ImagePage imagePage in document.ImagePages)
+            {
+                imagePage.PdfPage = document.File.Pages[imagePage.Index];
+                foreach (PdfField field in imagePage.PdfFields)
+                {
+                    // A field in a group is found by its full name, its parents' names first.
+                    string name = field.Field.Name;
+                    for (PdfSharp.Pdf.PdfDictionary parent = field.Field.Elements.GetDictionary("/Parent"); parent != null; parent = parent.Elements.GetDictionary("/Parent"))
+                    {
+                        name = parent.Elements.GetString("/T") + "." + name;
+                    }
+                    field.Field = document.File.AcroForm.Fields[name];
+                }
+            }
+
             // IMPORTANT step: Lock all opened streams for the file in the program and in the OS to avoid program crashes
             PdfTools.LockFile(document);
         }

@@ -83,10 +83,11 @@ namespace anyPDF.Tests
         }
 
         [Fact]
-        public void SaveFieldChanges_WritesTheEditedValuesToTheFile()
+        public void SaveFieldChanges_AfterACopyAndTwice_WritesTheEditedValuesToTheFile()
         {
             string path = TestFiles.Form(folder);
             Document document = TestFiles.OpenWithPages(viewModel, path);
+            viewModel.SaveDocument(document, viewModel.DocumentPathWithSuffix(path, "_copy"));
             document.ImagePages[0].PdfFields[0].ValueText = "Bob";
             document.ImagePages[0].PdfFields[1].ValueBool = true;
 
@@ -98,6 +99,12 @@ namespace anyPDF.Tests
             PdfAcroField.PdfAcroFieldCollection fields = TestFiles.Read(path).AcroForm.Fields;
             Assert.Equal("Bob", ((PdfTextField)fields[0]).Text);
             Assert.True(((PdfCheckBoxField)fields[1]).Checked);
+
+            document.ImagePages[0].PdfFields[0].ValueText = "Carol";
+            viewModel.SaveFieldChanges(document);
+
+            Assert.Equal("Carol", ((PdfTextField)TestFiles.Read(path).AcroForm.Fields[0]).Text);
+            Assert.NotNull(document.ActualFile);
         }
 
         [Fact]
