@@ -1234,7 +1234,8 @@ namespace anyPDF.ViewModels
 
             using (MemoryStream ms = new MemoryStream())
             {
-                document.File.Save(ms);
+                // Measured on a clone: PDFsharp saves a document once, and document.File must stay savable.
+                CloneDocument(document).Save(ms);
                 long downloadSize = ms.Length;
                 sizes[0] = downloadSize;
             }
@@ -1261,7 +1262,8 @@ namespace anyPDF.ViewModels
 
             using (MemoryStream ms = new MemoryStream())
             {
-                document.File.Save(ms);
+                // Measured on a clone: PDFsharp saves a document once, and document.File must stay savable.
+                CloneDocument(document).Save(ms);
                 long downloadSize = ms.Length;
                 sizes[0] = downloadSize;
             }

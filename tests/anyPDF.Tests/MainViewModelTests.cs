@@ -3,6 +3,7 @@ using anyPDF.Tools;
 using anyPDF.ViewModels;
 using PdfSharp.Pdf.AcroForms;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace anyPDF.Tests
@@ -105,6 +106,19 @@ namespace anyPDF.Tests
 
             Assert.Equal("Carol", ((PdfTextField)TestFiles.Read(path).AcroForm.Fields[0]).Text);
             Assert.NotNull(document.ActualFile);
+        }
+
+        [Fact]
+        public async Task SaveFieldChanges_AfterTheCompressionSizesAreMeasured_WritesTheFile()
+        {
+            string path = TestFiles.Form(folder);
+            Document document = TestFiles.OpenWithPages(viewModel, path);
+            await viewModel.CalculateCompressionSizesAsync(document);
+            document.ImagePages[0].PdfFields[0].ValueText = "Bob";
+
+            viewModel.SaveFieldChanges(document);
+
+            Assert.Equal("Bob", ((PdfTextField)TestFiles.Read(path).AcroForm.Fields[0]).Text);
         }
 
         [Fact]
