@@ -140,8 +140,15 @@ namespace anyPDF
                             if (!string.IsNullOrWhiteSpace(message))
                             {
                                 // The view model is UI-bound, so each message is marshalled to the
-                                // dispatcher thread; Invoke waits until the dialog call returns.
-                                Application.Current.Dispatcher.Invoke(() => viewModel.OpenPdfFromUrlDialog(message));
+                                // dispatcher thread; Invoke waits until the dialog call returns. A
+                                // failing dialog ends only this message, not the listener.
+                                try
+                                {
+                                    Application.Current.Dispatcher.Invoke(() => viewModel.OpenPdfFromUrlDialog(message));
+                                }
+                                catch
+                                {
+                                }
                             }
                         }
                     }

@@ -102,11 +102,11 @@ namespace anyPDF.Dialogs
 
         /// <summary>
         /// Draws a white bitmap at the chosen size in pixels and turns it into a WPF image. A width
-        /// or height of 0, for example from an emptied text box, makes the Bitmap constructor throw
-        /// ArgumentException.
+        /// or height of 0 has no bitmap, so the last preview stays.
         /// </summary>
         private void GenerateBlankImage()
         {
+            if (SelectedWidth <= 0 || SelectedHeight <= 0) return;
             var canvasBitmap = new System.Drawing.Bitmap(SelectedWidth, SelectedHeight);
             using (System.Drawing.Graphics gfx = System.Drawing.Graphics.FromImage(canvasBitmap))
             {
@@ -124,6 +124,7 @@ namespace anyPDF.Dialogs
                 bitmapImage.StreamSource = memory;
                 bitmapImage.EndInit();
             }
+            canvasBitmap.Dispose();
             BlankImage = bitmapImage;
         }
         private void OnPropertyChanged(string propertyName)

@@ -38,9 +38,9 @@ namespace ErrorHandling
 
                 foreach (Type ignoredException in IngnoredExceptionTypes)
                 {
-                    // True when the thrown type is the ignored type itself or one of its base
-                    // types, so the listed types and their ancestors are both skipped.
-                    if (exception.GetType().IsAssignableFrom(ignoredException))
+                    // True when the thrown type is the ignored type itself or one of its
+                    // subclasses, so the listed types and their descendants are skipped.
+                    if (ignoredException.IsAssignableFrom(exception.GetType()))
                         return;
                 }
 
@@ -102,14 +102,14 @@ namespace ErrorHandling
 
                     foreach (KeyValuePair<string, string> entry in data)
                     {
-                        // Keys and values are joined as they are, without any escaping.
-                        postData += entry.Key + "=" + entry.Value + "&";
+                        // Keys and values are URL-encoded, so '&', '=' and '+' in a value stay in it.
+                        postData += WebUtility.UrlEncode(entry.Key) + "=" + WebUtility.UrlEncode(entry.Value) + "&";
                     }
                     // Drops the trailing separator, e.g. "a=1&b=2&" becomes "a=1&b=2"; an empty
                     // dictionary gives an empty body.
                     postData = postData.TrimEnd('&');
 
-                    // ASCII encoding turns every character outside ASCII into '?'.
+                    // URL encoding leaves only ASCII characters (others as their UTF-8 %XX bytes).
                     byte[] buffer = encoding.GetBytes(postData);
 
                     using (WebClient wc = new WebClient())
@@ -149,8 +149,7 @@ namespace ErrorHandling
         /// <returns>Internet connection state</returns>
         public static bool HasInternetConnetion()
         {
-            // Returns true whenever Send completes, whatever the reply status; only a thrown
-            // exception gives false.
+            // True only when the ping is answered; a timeout or a thrown exception gives false.
             try
             {
                 Ping myPing = new Ping();
@@ -159,8 +158,7 @@ namespace ErrorHandling
                 // Milliseconds, so the check can hold the calling thread for about a second.
                 int timeout = 1000;
                 PingOptions pingOptions = new PingOptions();
-                myPing.Send(host, timeout, buffer, pingOptions);
-                return true;
+                return myPing.Send(host, timeout, buffer, pingOptions).Status == IPStatus.Success;
             }
             catch (Exception)
             {

@@ -5,10 +5,9 @@ using System.Drawing.Printing;
 namespace anyPDF.Models
 {
     /// <summary>
-    /// Raises PropertyChanged but does not declare INotifyPropertyChanged, so WPF bindings will not
-    /// subscribe to these notifications through the interface.
+    /// The print dialog's choices; bindings follow their changes through INotifyPropertyChanged.
     /// </summary>
-    public class DocumentPrintInfo
+    public class DocumentPrintInfo : INotifyPropertyChanged
     {
         private PrinterSettings printerSettings;
         private PageSettings pageSettings;

@@ -218,27 +218,29 @@ namespace anyPDF.Services
         /// </summary>
         public static string OpenFolderExplorer(string defaultPath = "")
         {
-            var folderBrowserDialog = new CommonOpenFileDialog();
-            folderBrowserDialog.IsFolderPicker = true;
-            folderBrowserDialog.InitialDirectory = defaultPath;
-
-            if (folderBrowserDialog.ShowDialog() == CommonFileDialogResult.Ok)
+            using (var folderBrowserDialog = new CommonOpenFileDialog())
             {
-                var folderName = folderBrowserDialog.FileName;
-                return folderName;
+                folderBrowserDialog.IsFolderPicker = true;
+                folderBrowserDialog.InitialDirectory = defaultPath;
+
+                if (folderBrowserDialog.ShowDialog() == CommonFileDialogResult.Ok)
+                {
+                    var folderName = folderBrowserDialog.FileName;
+                    return folderName;
+                }
+                return null;
             }
-            return null;
         }
         #endregion
 
         #region "Explorer"
         /// <summary>
-        /// Opens the Control Panel applet at its default-programs tab so the user can pick a PDF
-        /// handler. Nothing is returned and nothing is awaited.
+        /// Opens the Control Panel's Default Programs at its file-type page so the user can pick a
+        /// PDF handler. Nothing is returned and nothing is awaited.
         /// </summary>
         public static void OpenWindowsDefaultPrograms()
         {
-            Process.Start("control", "appwiz.cpl,,1");
+            Process.Start("control", "/name Microsoft.DefaultPrograms /page pageFileAssoc");
         }
 
         /// <summary>

@@ -127,7 +127,7 @@ namespace anyPDF.ViewModels
         {
             // Replaces the extension with the suffix and then adds ".pdf". Example: path
             // "C:\a\b.pdf" with suffix ".anyPDF" gives "C:\a\b.anyPDF.pdf".
-            return System.IO.Path.ChangeExtension(System.IO.Path.ChangeExtension(path, null) + suffix, ".pdf");
+            return System.IO.Path.ChangeExtension(path, null) + suffix + ".pdf";
         }
 
         public PdfSharp.Pdf.PdfDocument CloneDocument(Document document)
@@ -282,7 +282,7 @@ namespace anyPDF.ViewModels
                         System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();
                         // CacheOption OnLoad decodes the whole image during EndInit, so the
                         // BitmapImage stays usable after the stream is closed.
-                        using (var stream = File.Open(filename, System.IO.FileMode.Open))
+                        using (var stream = File.Open(filename, System.IO.FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
                             bitmapImage.BeginInit();
                             bitmapImage.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
@@ -438,6 +438,7 @@ namespace anyPDF.ViewModels
                 blankImage.StreamSource = memory;
                 blankImage.EndInit();
             }
+            blankBitmap.Dispose();
             return blankImage;            
         }
 
@@ -458,10 +459,10 @@ namespace anyPDF.ViewModels
                     var pageManager = new org.pdfclown.tools.PageManager(docu);
 
                     var p = imagePage.PdfClownPage;
-                    // The rotation is written into the shared Clown page object itself, which is
-                    // then copied into the new file.
-                    p.Rotation = ConvertDegreesToPdfClownRotation(p.Rotation, imagePage.RotationAngle);
+                    // The rotation is written into the copy in the new file, not into the shared
+                    // Clown page, so a later save does not add it again.
                     pageManager.Add(new List<org.pdfclown.documents.Page> { p });
+                    docu.Pages[0].Rotation = ConvertDegreesToPdfClownRotation(p.Rotation, imagePage.RotationAngle);
 
                     file.Save(filename, org.pdfclown.files.SerializationModeEnum.Incremental);
 
@@ -633,7 +634,7 @@ namespace anyPDF.ViewModels
 
         /// <summary>
         /// OldPosition and NewPosition matter only for Reorder steps. Other step types leave them
-        /// at 0.
+        /// at 0. A new step drops the steps that could be redone.
         /// </summary>
         public void CreateStep(EditorStepType stepType, ObservableCollection<ImagePage> affectedImagePages, int oldPosition = 0, int newPosition = 0)
         {
@@ -645,6 +646,7 @@ namespace anyPDF.ViewModels
                 NewPosition = newPosition
             };
             UndoStairs.Add(step);
+            RedoStairs.Clear();
         }
 
         public void Undo()
@@ -798,9 +800,9 @@ namespace anyPDF.ViewModels
                 if (!imagePage.ToBeRemoved)
                 {
                     // The rotation is added onto the page's current Clown rotation and stored in
-                    // that page object.
-                    imagePage.PdfClownPage.Rotation = ConvertDegreesToPdfClownRotation(imagePage.PdfClownPage.Rotation, imagePage.RotationAngle);
+                    // the copy just added, so building the document again does not add it twice.
                     pageManager.Add(new List<org.pdfclown.documents.Page> { imagePage.PdfClownPage });
+                    doc.Pages[doc.Pages.Count - 1].Rotation = ConvertDegreesToPdfClownRotation(imagePage.PdfClownPage.Rotation, imagePage.RotationAngle);
                 }
             }
             return pdfClownDocument;

@@ -297,9 +297,9 @@ namespace anyPDF.ViewModels
         /// </summary>
         public string DocumentPathWithSuffix(string path, string suffix)
         {
-            // The inner ChangeExtension with null removes the old extension, so the suffix goes
-            // before ".pdf" and never after it.
-            return Path.ChangeExtension(Path.ChangeExtension(path,null) + suffix, ".pdf");
+            // ChangeExtension with null removes the old extension, so the suffix goes before
+            // ".pdf" and never after it, even when the name has other dots.
+            return Path.ChangeExtension(path,null) + suffix + ".pdf";
         }
 
         #endregion
@@ -684,7 +684,11 @@ namespace anyPDF.ViewModels
                         doc.AddPage(page);
                         // The page is added to the document before drawing, so XGraphics draws
                         // onto a page that already belongs to it.
-                        PdfSharp.Drawing.XGraphics.FromPdfPage(page).DrawImage(img, 0, 0);
+                        using (PdfSharp.Drawing.XGraphics gfx = PdfSharp.Drawing.XGraphics.FromPdfPage(page))
+                        {
+                            gfx.DrawImage(img, 0, 0);
+                        }
+                        img.Dispose();
                     }
                     doc.Save(pdfFullpath);
                     OpenDocumentAndNavigate(pdfFullpath);
@@ -1367,8 +1371,8 @@ namespace anyPDF.ViewModels
         private byte[] CompressImage(byte[] input, int jpegQuality)
         {
             using (var stream = new MemoryStream(input))
+            using (Image img = Image.FromStream(stream))
             {
-                Image img = Image.FromStream(stream);
                 // GetImageDecoders is searched for the JPEG codec, and that codec is then passed
                 // to Save as the encoder.
                 var jpgEncoder = ImageCodecInfo.GetImageDecoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid);
@@ -1681,11 +1685,11 @@ namespace anyPDF.ViewModels
 
             // Calcular bytesPerPixel
             bytesPerPixel = 0;
-            // Finds the bit depth that makes width * height * depth / 8 equal the decoded length
-            // exactly; for example 100 x 50 pixels with 15000 bytes stops at 24. The value counts
-            // bits, not bytes. Rows padded to whole bytes, or a length no depth matches, never hit
-            // zero, so the loop runs on and reaches no listed format.
-            while (rawData.Length - (long)width * height * bytesPerPixel / 8 != 0)
+            // Finds the bit depth whose rows, each padded to whole bytes, make up the decoded
+            // length exactly; for example 100 x 50 pixels with 15000 bytes stops at 24, and 10 x 8
+            // pixels with 16 bytes stops at 1. The value counts bits, not bytes. A length that no
+            // depth up to 64 matches stops at 65, which the switch below rejects.
+            while (bytesPerPixel <= 64 && rawData.Length - (long)height * ((width * bytesPerPixel + 7) / 8) != 0)
             {
                 bytesPerPixel++;
             }
@@ -1747,6 +1751,7 @@ namespace anyPDF.ViewModels
             imageBitmap.RotateFlip(RotateFlipType.Rotate180FlipNone);
             // The count goes up after the name is built, so the next image gets the next number.
             imageBitmap.Save(string.Format("{0}\\{1}{2:D4}.png", newDirectoryPath, imageNameTemplate, count++), ImageFormat.Png);
+            imageBitmap.Dispose();
         }
 
         private bool AreThereAnyImagesToExport(Document document)
@@ -1888,7 +1893,7 @@ namespace anyPDF.ViewModels
             if (info != null && info.PrinterSettings != null && info.PageSettings != null)
             {
                 // Loads ActualFile, so printing uses the file the document currently points to.
-                PdfiumViewer.PdfDocument doc = PdfiumViewer.PdfDocument.Load(document.ActualFile);
+                using (PdfiumViewer.PdfDocument doc = PdfiumViewer.PdfDocument.Load(document.ActualFile))
                 using (System.Drawing.Printing.PrintDocument printDoc = doc.CreatePrintDocument())
                 {
                     printDoc.PrinterSettings = info.PrinterSettings;

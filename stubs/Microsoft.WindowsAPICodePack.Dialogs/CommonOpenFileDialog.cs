@@ -1,5 +1,6 @@
 // Stand-in for Microsoft.WindowsAPICodePack.Dialogs' CommonOpenFileDialog and CommonFileDialogResult
 // (used by DialogService.OpenFolderExplorer): a folder picker over WinForms' FolderBrowserDialog.
+using System;
 using System.Windows.Forms;
 
 namespace Microsoft.WindowsAPICodePack.Dialogs
@@ -16,8 +17,9 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
     /// <summary>
     /// Picks a folder. Only the folder picker is stood in for, so IsFolderPicker is only kept.
+    /// Disposable like the real dialog; the WinForms dialog lives only while ShowDialog runs.
     /// </summary>
-    public class CommonOpenFileDialog
+    public class CommonOpenFileDialog : IDisposable
     {
         public bool IsFolderPicker { get; set; }
 
@@ -42,6 +44,10 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 }
                 return CommonFileDialogResult.Cancel;
             }
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

@@ -1,14 +1,16 @@
 // Stand-in for PdfiumViewer's PdfDocument (used by MainViewModel.PrintDocument): Load(Stream) and
 // CreatePrintDocument(). The pages are drawn through Docnet.Core instead of PdfiumViewer's PDFium.
+using System;
 using System.Drawing.Printing;
 using System.IO;
 
 namespace PdfiumViewer
 {
     /// <summary>
-    /// A PDF held as bytes, ready to be printed.
+    /// A PDF held as bytes, ready to be printed. Disposable like the real one; it holds no
+    /// native resources here.
     /// </summary>
-    public class PdfDocument
+    public class PdfDocument : IDisposable
     {
         private readonly byte[] bytes;
 
@@ -34,6 +36,10 @@ namespace PdfiumViewer
         public PrintDocument CreatePrintDocument()
         {
             return new PdfPrintDocument(bytes);
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

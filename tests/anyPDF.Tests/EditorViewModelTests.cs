@@ -56,6 +56,13 @@ namespace anyPDF.Tests
             Assert.Equal(0, Page(0).RotationAngle);
             editor.RedoCommand.Execute(null);
             Assert.Equal(90, Page(0).RotationAngle);
+
+            // A new step after an undo drops what could be redone.
+            editor.UndoCommand.Execute(null);
+            editor.RotatePageLeftCommand.Execute(Page(1));
+            Assert.False(editor.RedoCommand.CanExecute(null));
+            editor.RedoCommand.Execute(null);
+            Assert.Equal(new[] { 0, -90 }, editor.ImagePages.Take(2).Select(page => page.RotationAngle));
         }
 
         [Fact]
@@ -118,12 +125,21 @@ namespace anyPDF.Tests
 
             // GenerateDocument asks its saving options first (WPF); the PDF it saves is built by
             // these two steps.
+            // Built twice, as when the first save is cancelled: the rotation is not added twice.
+            typeof(EditorViewModel).GetMethod("CreatePdfClownDocument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
             object clownFile = typeof(EditorViewModel).GetMethod("CreatePdfClownDocument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
             var saved = (PdfDocument)typeof(EditorViewModel).GetMethod("ConvertPdfClownToPdfSharp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new[] { clownFile });
 
             Assert.Equal(2, saved.PageCount);
             Assert.Equal(new[] { 300.0, 200.0 }, saved.Pages.Cast<PdfPage>().Select(page => page.MediaBox.Width));
             Assert.Equal(new[] { 270, 0 }, saved.Pages.Cast<PdfPage>().Select(page => page.Elements.GetInteger("/Rotate")));
+        }
+
+        [Fact]
+        public void SuggestedNames_KeepTheSuffixBeforePdf()
+        {
+            Assert.Equal(Path.Combine(folder, "b.anyPDF-3.pdf"), editor.DocumentPathWithSuffix(Path.Combine(folder, "b.pdf"), ".anyPDF-3"));
+            Assert.Equal(Path.Combine(folder, "report.v2_copy.pdf"), mainViewModel.DocumentPathWithSuffix(Path.Combine(folder, "report.v2.pdf"), "_copy"));
         }
     }
 }

@@ -206,5 +206,11 @@ namespace anyPDF.Tests
             Assert.True(viewModel.CloseFeedback(created));
             Assert.Single(viewModel.FeedbackMessages);
         }
+
+        [Fact]
+        public void DocumentPrintInfo_LetsThePrintDialogBindToItsChanges()
+        {
+            Assert.IsAssignableFrom<System.ComponentModel.INotifyPropertyChanged>(new DocumentPrintInfo());
+        }
     }
 }
