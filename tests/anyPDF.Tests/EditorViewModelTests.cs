@@ -124,8 +124,8 @@ namespace anyPDF.Tests
             editor.DeletePageCommand.Execute(Page(1));
 
             // GenerateDocument asks its saving options first (WPF); the PDF it saves is built by
-            // these two steps.
-            // Built twice, as when the first save is cancelled: the rotation is not added twice.
+            // these two steps. It is built twice, as when the first save is cancelled, and the
+            // rotation must not be added twice.
             typeof(EditorViewModel).GetMethod("CreatePdfClownDocument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
             object clownFile = typeof(EditorViewModel).GetMethod("CreatePdfClownDocument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
             var saved = (PdfDocument)typeof(EditorViewModel).GetMethod("ConvertPdfClownToPdfSharp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new[] { clownFile });
