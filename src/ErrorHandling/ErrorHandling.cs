@@ -32,11 +32,11 @@ namespace ErrorHandling
 
                 if (exception == null) return;
                 // Exceptions whose type matches an entry here are dropped without being reported.
-                List<Type> IngnoredExceptionTypes = new List<Type>();
-                IngnoredExceptionTypes.Add(typeof(KeyNotFoundException)); //caused by LookupResource via custom extension
-                IngnoredExceptionTypes.Add(typeof(ArgumentException)); //probabli caused by LookupResource(key)
+                List<Type> ignoredExceptionTypes = new List<Type>();
+                ignoredExceptionTypes.Add(typeof(KeyNotFoundException)); //caused by LookupResource via custom extension
+                ignoredExceptionTypes.Add(typeof(ArgumentException)); //probably caused by LookupResource(key)
 
-                foreach (Type ignoredException in IngnoredExceptionTypes)
+                foreach (Type ignoredException in ignoredExceptionTypes)
                 {
                     // True when the thrown type is the ignored type itself or one of its
                     // subclasses, so the listed types and their descendants are skipped.
@@ -87,12 +87,12 @@ namespace ErrorHandling
             if (table != null)
             {
                 // Skips the upload when the ping check fails.
-                if (!HasInternetConnetion()) return;
+                if (!HasInternetConnection()) return;
 
                 try
                 {
                     // Create the credentials for the error log access.
-                    NetworkCredential myCred = new NetworkCredential("error_log_access", createP());
+                    NetworkCredential myCred = new NetworkCredential("error_log_access", createPassword());
 
                     System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
                     // The table name goes in the query string; the data goes in the body.
@@ -147,7 +147,7 @@ namespace ErrorHandling
         /// Checks if the device has internet connection
         /// </summary>
         /// <returns>Internet connection state</returns>
-        public static bool HasInternetConnetion()
+        public static bool HasInternetConnection()
         {
             // True only when the ping is answered; a timeout or a thrown exception gives false.
             try
@@ -171,7 +171,7 @@ namespace ErrorHandling
         /// Builds the password of the error log access
         /// </summary>
         /// <returns>password</returns>
-        private static SecureString createP()
+        private static SecureString createPassword()
         {
             SecureString s = new SecureString();
             foreach (char c in "ERROR_LOG_PASSWORD")
