@@ -25,9 +25,9 @@ namespace anyPDF.Views
             var viewModel = (FullscreenViewModel)this.DataContext;
             if (viewModel != null)
             {
-                viewModel.CurrentImagePageHasChanged += CurrentImagePageHasChanged_PropertyChanged;
+                viewModel.CurrentImagePageHasChanged += ViewModel_CurrentImagePageHasChanged;
             }
-            TooglePageModeButton.Focus();
+            TogglePageModeButton.Focus();
         }
 
         private void FullscreenScrollViewer_ScrollChanged(object sender, ScrollChangedEventArgs e)
@@ -64,7 +64,7 @@ namespace anyPDF.Views
             }
         }
 
-        private void CurrentImagePageHasChanged_PropertyChanged(ImagePage imagePage)
+        private void ViewModel_CurrentImagePageHasChanged(ImagePage imagePage)
         {
             NavigateInItemsControl(FullscreenScrollViewer, FullscreenItemsControl, imagePage);
         }
@@ -92,7 +92,7 @@ namespace anyPDF.Views
         private void SelectMostVisibleItem(ScrollViewer scrollViewer, ItemsControl itemsControl)
         {
             // Obtém a lista de items
-            var visibleAreaList = new List<int>() { }; ;
+            var visibleAreaList = new List<int>();
             for (int i = 0; i < itemsControl.Items.Count; i++)
             {
                 // Obtém os dados de cada pagina
@@ -138,8 +138,7 @@ namespace anyPDF.Views
                 Rect intersection = Rect.Intersect(visibleArea, itemBounds);
 
                 // Calculate the area of the item that is visible
-                int visibleArea2 = (int)(intersection.Width * intersection.Height);
-                return visibleArea2;
+                return (int)(intersection.Width * intersection.Height);
             }
             else
             {
