@@ -74,11 +74,11 @@ namespace anyPDF.Dialogs
         {
             // Regex zum Überprüfen, ob der eingegebene Text eine Zahl ist
             Regex regex = new Regex("[^0-9]+");
-            bool isNumber = regex.IsMatch(e.Text);
+            bool hasNonDigit = regex.IsMatch(e.Text);
             // Überprüfen, ob bereits 3 Ziffern in der Textbox eingegeben wurden            
-            bool hasOne = ((TextBox)sender).Text.Length > 3;
+            bool isFull = ((TextBox)sender).Text.Length > 3;
             // Wenn die eingegebene Zeichenfolge nicht aus Ziffern besteht, markiere das Ereignis als behandelt
-            e.Handled = isNumber || hasOne;
+            e.Handled = hasNonDigit || isFull;
         }
 
         /// <summary>
