@@ -428,7 +428,7 @@ namespace anyPDF.ViewModels
                     // Without the owner password the document cannot be edited: the Modify open
                     // above throws PdfReaderException, which goes to the password prompt below.
 
-                    Document fileToSave = new Document
+                    Document document = new Document
                     {
                         File = file,
                         Name = name,
@@ -442,10 +442,10 @@ namespace anyPDF.ViewModels
                     {
                         // This call is not awaited, so the page images are made in the background
                         // and the document is added to the list before they are ready.
-                        PdfTools.ConvertPdfToImagesAndFillArrayAsync(fileToSave, null);
+                        PdfTools.ConvertPdfToImagesAndFillArrayAsync(document, null);
                     }
 
-                    Documents.Add(fileToSave);
+                    Documents.Add(document);
                     UpdatePlaceholder();
                 }
                 catch (InvalidOperationException)
@@ -495,7 +495,7 @@ namespace anyPDF.ViewModels
                     PdfSharp.Pdf.PdfDocument file = PdfSharp.Pdf.IO.PdfReader.Open(filename, password, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify);
                     string name = Path.GetFileName(file.FullPath);
 
-                    Document fileToSave = new Document
+                    Document document = new Document
                     {
                         File = file,
                         Name = name,
@@ -507,10 +507,10 @@ namespace anyPDF.ViewModels
                     // generates the images and fill the array
                     if (generatePages)
                     {
-                        await PdfTools.ConvertPdfToImagesAndFillArrayAsync(fileToSave, null);
+                        await PdfTools.ConvertPdfToImagesAndFillArrayAsync(document, null);
                     }
 
-                    Documents.Add(fileToSave);
+                    Documents.Add(document);
                     UpdatePlaceholder();
                 }
                 catch (InvalidOperationException)
@@ -1240,20 +1240,18 @@ namespace anyPDF.ViewModels
             {
                 // Measured on a clone: PDFsharp saves a document once, and document.File must stay savable.
                 CloneDocument(document).Save(ms);
-                long downloadSize = ms.Length;
-                sizes[0] = downloadSize;
+                sizes[0] = ms.Length;
             }
 
             for (int i = 1; i < 11; i++)
             {
                 int compressionValue = i * 10;
-                PdfSharp.Pdf.PdfDocument cleandoc = GenerateCompressedDocument(document, compressionValue);
+                PdfSharp.Pdf.PdfDocument compressedDocument = GenerateCompressedDocument(document, compressionValue);
 
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    cleandoc.Save(ms);
-                    long downloadSize = ms.Length;
-                    sizes[i] = downloadSize;
+                    compressedDocument.Save(ms);
+                    sizes[i] = ms.Length;
                 }
             }
 
@@ -1268,8 +1266,7 @@ namespace anyPDF.ViewModels
             {
                 // Measured on a clone: PDFsharp saves a document once, and document.File must stay savable.
                 CloneDocument(document).Save(ms);
-                long downloadSize = ms.Length;
-                sizes[0] = downloadSize;
+                sizes[0] = ms.Length;
             }
 
             var tasks = new List<Task>();
@@ -1295,8 +1292,7 @@ namespace anyPDF.ViewModels
             using (MemoryStream ms = new MemoryStream())
             {
                 doc.Save(ms);
-                long downloadSize = ms.Length;
-                sizesArray[sizesArrayPosition] = downloadSize;
+                sizesArray[sizesArrayPosition] = ms.Length;
             }
         }
         private void CompressDocumentToDesiredQuality(PdfSharp.Pdf.PdfDocument doc, int quality)
@@ -1380,7 +1376,7 @@ namespace anyPDF.ViewModels
                 var myEncoder = System.Drawing.Imaging.Encoder.Quality;
                 var myEncoderParameters = new EncoderParameters(1);
                 // The JPEG quality goes from 0 to 100; the caller passes 10 to 99 here.
-                myEncoderParameters.Param[0] = new EncoderParameter(myEncoder, (long)jpegQuality);
+                myEncoderParameters.Param[0] = new EncoderParameter(myEncoder, jpegQuality);
 
                 using (var newstream = new MemoryStream())
                 {
@@ -1669,7 +1665,7 @@ namespace anyPDF.ViewModels
             int width = image.Elements.GetInteger("/Width");
             int height = image.Elements.GetInteger("/Height");
 
-            int bytesPerPixel;
+            int bitsPerPixel;
             byte[] rawData;
 
             // Falls back to a plain Flate decode when PdfSharp cannot remove the filter chain
@@ -1683,21 +1679,21 @@ namespace anyPDF.ViewModels
                 rawData = PdfSharp.Pdf.Filters.Filtering.FlateDecode.Decode(image.Stream.Value);
             }
 
-            // Calcular bytesPerPixel
-            bytesPerPixel = 0;
+            // Calcular bitsPerPixel
+            bitsPerPixel = 0;
             // Finds the bit depth whose rows, each padded to whole bytes, make up the decoded
             // length exactly; for example 100 x 50 pixels with 15000 bytes stops at 24, and 10 x 8
-            // pixels with 16 bytes stops at 1. The value counts bits, not bytes. A length that no
-            // depth up to 64 matches stops at 65, which the switch below rejects.
-            while (bytesPerPixel <= 64 && rawData.Length - (long)height * ((width * bytesPerPixel + 7) / 8) != 0)
+            // pixels with 16 bytes stops at 1. A length that no depth up to 64 matches stops at 65,
+            // which the switch below rejects.
+            while (bitsPerPixel <= 64 && rawData.Length - (long)height * ((width * bitsPerPixel + 7) / 8) != 0)
             {
-                bytesPerPixel++;
+                bitsPerPixel++;
             }
 
             PixelFormat imageFormat;
             // Only depths that map to a GDI+ pixel format are handled; any other depth, including
             // 0 from an empty stream, throws and ends the whole extraction at this image.
-            switch (bytesPerPixel)
+            switch (bitsPerPixel)
             {
                 case 1:
                     imageFormat = PixelFormat.Format1bppIndexed;
@@ -1718,7 +1714,7 @@ namespace anyPDF.ViewModels
                     imageFormat = PixelFormat.Format64bppArgb;
                     break;
                 default:
-                    throw new Exception("Unknown pixel format " + bytesPerPixel);
+                    throw new Exception("Unknown pixel format " + bitsPerPixel);
             }
 
             // Corregir el orden de los datos
@@ -1730,7 +1726,7 @@ namespace anyPDF.ViewModels
 
             // Bytes per source row, rounded up; for example a 10 pixel wide 1-bit image gives
             // ceil(10 * 0.125) = 2 bytes.
-            int bytesPerRow = (int)Math.Ceiling(width * (bytesPerPixel / 8.0));
+            int bytesPerRow = (int)Math.Ceiling(width * (bitsPerPixel / 8.0));
             // Copies no more than the bitmap row holds, because GDI+ pads each row to its stride
             // and a larger copy would run into the next row.
             int rowBytesToCopy = Math.Min(bytesPerRow, Math.Abs(updateBitmapData.Stride));
@@ -1994,8 +1990,8 @@ namespace anyPDF.ViewModels
                             {
                                 using (var page = engine.Process(img))
                                 {
-                                    var dialg = new SimpleInputDialog(page.GetText(), "");
-                                    dialg.Show();
+                                    var textDialog = new SimpleInputDialog(page.GetText(), "");
+                                    textDialog.Show();
                                 }
                             }
 
