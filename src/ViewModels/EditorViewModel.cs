@@ -311,9 +311,9 @@ namespace anyPDF.ViewModels
                         org.pdfclown.documents.Page clownPage = new org.pdfclown.documents.Page(pdfClownDocument.Document, 
                             new SizeF((float)clownImage.Width, (float)clownImage.Height));
                         pdfClownDocument.Document.Pages.Add(clownPage);
-                        var pc = new org.pdfclown.documents.contents.composition.PrimitiveComposer(clownPage);
-                        pc.ShowXObject(clownXObject, new PointF(0,0));
-                        pc.Flush();
+                        var composer = new org.pdfclown.documents.contents.composition.PrimitiveComposer(clownPage);
+                        composer.ShowXObject(clownXObject, new PointF(0,0));
+                        composer.Flush();
                     }
                     catch (NotSupportedException) { }
                     catch (FileNotFoundException) { }
@@ -391,7 +391,7 @@ namespace anyPDF.ViewModels
                 pdfSharpDocument.AddPage(pdfSharpPage);
 
                 org.pdfclown.documents.Page clownPage = new org.pdfclown.documents.Page(pdfClownDocument.Document,
-                            new SizeF((float)width, (float)height));
+                            new SizeF(width, height));
                 pdfClownDocument.Document.Pages.Add(clownPage);
 
                 var bitmapImage = CreateBlankBitmapImage(width, height);
@@ -816,9 +816,9 @@ namespace anyPDF.ViewModels
             {
                 pdfClownFile.Save(stream, org.pdfclown.files.SerializationModeEnum.Incremental);
 
-                using (var p = new MemoryStream(stream.ToByteArray()))
+                using (var memoryStream = new MemoryStream(stream.ToByteArray()))
                 {
-                    return PdfSharp.Pdf.IO.PdfReader.Open(p, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify);
+                    return PdfSharp.Pdf.IO.PdfReader.Open(memoryStream, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify);
                 }
             }
         }
