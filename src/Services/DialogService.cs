@@ -155,8 +155,7 @@ namespace anyPDF.Services
             var result = openFileDialog.ShowDialog();
             if (result == true)
             {
-                var filePath = openFileDialog.FileName;
-                return filePath;
+                return openFileDialog.FileName;
             }
             return null;
         }
@@ -173,8 +172,7 @@ namespace anyPDF.Services
             var result = openFileDialog.ShowDialog();
             if (result == true)
             {
-                var filePaths = openFileDialog.FileNames;
-                return filePaths;
+                return openFileDialog.FileNames;
             }
             return null;
         }
@@ -187,8 +185,7 @@ namespace anyPDF.Services
             var result = openFileDialog.ShowDialog();
             if (result == true)
             {
-                var filePaths = openFileDialog.FileNames;
-                return filePaths;
+                return openFileDialog.FileNames;
             }
             return null;
         }
@@ -206,8 +203,7 @@ namespace anyPDF.Services
             var dialogResult = saveFileDialog.ShowDialog();
             if (dialogResult == true)
             {
-                var resolvedFilePath = Path.ChangeExtension(saveFileDialog.FileName, ".pdf");
-                return resolvedFilePath;
+                return Path.ChangeExtension(saveFileDialog.FileName, ".pdf");
             }
             return null;
         }
@@ -225,8 +221,7 @@ namespace anyPDF.Services
 
                 if (folderBrowserDialog.ShowDialog() == CommonFileDialogResult.Ok)
                 {
-                    var folderName = folderBrowserDialog.FileName;
-                    return folderName;
+                    return folderBrowserDialog.FileName;
                 }
                 return null;
             }

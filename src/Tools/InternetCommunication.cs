@@ -20,8 +20,7 @@ namespace anyPDF.Tools
             // A non-success status does not throw here; the error body is returned like any other
             // response.
             HttpResponseMessage result = await client.PostAsync("https://www.shop.example/index.php?route=extension/opencart/mail/mail", content);
-            string responseContent = await result.Content.ReadAsStringAsync();
-            return responseContent;
+            return await result.Content.ReadAsStringAsync();
         }
     }
 }
